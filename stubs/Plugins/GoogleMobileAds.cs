@@ -1,0 +1,161 @@
+// Stand-in for Google Mobile Ads, the ad service: banners, interstitials and rewarded videos
+// load at once and "show" by printing with "[Ads]". The host can make the next video close
+// before its end and make loading fail (AdService).
+using System;
+
+namespace GoogleMobileAds.Api
+{
+    public enum AdPosition
+    {
+        Bottom,
+        BottomRight
+    }
+
+    public class AdSize
+    {
+        public static readonly AdSize Banner = new AdSize();
+    }
+
+    public class AdRequest
+    {
+        public class Builder
+        {
+            public AdRequest Build()
+            {
+                return new AdRequest();
+            }
+        }
+    }
+
+    public class Reward : EventArgs
+    {
+        public string Type { get; set; }
+        public double Amount { get; set; }
+    }
+
+    public class AdFailedToLoadEventArgs : EventArgs
+    {
+        public string Message { get; set; }
+    }
+
+    /// <summary>For the host: how the ad service answers.</summary>
+    public static class AdService
+    {
+        public static bool FailLoading;
+        public static bool CloseNextVideoEarly;
+    }
+
+    public class BannerView
+    {
+        readonly string adUnitId;
+
+        public BannerView(string adUnitId, AdSize adSize, AdPosition position)
+        {
+            this.adUnitId = adUnitId;
+        }
+
+        public event EventHandler<EventArgs> OnAdLoaded;
+
+        public void LoadAd(AdRequest request)
+        {
+            Console.WriteLine("[Ads] banner LoadAd " + adUnitId);
+            if (!AdService.FailLoading)
+            {
+                OnAdLoaded?.Invoke(this, EventArgs.Empty);
+            }
+        }
+
+        public void Destroy()
+        {
+            Console.WriteLine("[Ads] banner Destroy");
+        }
+    }
+
+    public class InterstitialAd
+    {
+        readonly string adUnitId;
+        bool loaded;
+
+        public InterstitialAd(string adUnitId)
+        {
+            this.adUnitId = adUnitId;
+        }
+
+        public event EventHandler<EventArgs> OnAdClosed;
+        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+
+        public void LoadAd(AdRequest request)
+        {
+            Console.WriteLine("[Ads] interstitial LoadAd " + adUnitId);
+            loaded = !AdService.FailLoading;
+            if (!loaded)
+            {
+                OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = "No fill" });
+            }
+        }
+
+        public bool IsLoaded()
+        {
+            return loaded;
+        }
+
+        public void Show()
+        {
+            if (loaded)
+            {
+                loaded = false;
+                Console.WriteLine("[Ads] interstitial Show");
+                OnAdClosed?.Invoke(this, EventArgs.Empty);
+            }
+        }
+    }
+
+    public class RewardBasedVideoAd
+    {
+        bool loaded;
+
+        public static RewardBasedVideoAd Instance { get; private set; } = new RewardBasedVideoAd();
+
+        public event EventHandler<Reward> OnAdRewarded;
+        public event EventHandler<EventArgs> OnAdClosed;
+        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+
+        /// <summary>For the host: a new start drops the handlers of the last one.</summary>
+        public static void Reset()
+        {
+            Instance = new RewardBasedVideoAd();
+        }
+
+        public void LoadAd(AdRequest request, string adUnitId)
+        {
+            Console.WriteLine("[Ads] video LoadAd " + adUnitId);
+            loaded = !AdService.FailLoading;
+            if (!loaded)
+            {
+                OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = "No fill" });
+            }
+        }
+
+        public bool IsLoaded()
+        {
+            return loaded;
+        }
+
+        /// <summary>Plays the video: rewarded, then closed; closed alone when it is cut short.</summary>
+        public void Show()
+        {
+            if (loaded)
+            {
+                loaded = false;
+                bool early = AdService.CloseNextVideoEarly;
+                AdService.CloseNextVideoEarly = false;
+                Console.WriteLine("[Ads] video Show" + (early ? ", closed before its end" : ""));
+                if (!early)
+                {
+                    OnAdRewarded?.Invoke(this, new Reward { Type = "reward", Amount = 1 });
+                }
+                OnAdClosed?.Invoke(this, EventArgs.Empty);
+            }
+        }
+    }
+}
