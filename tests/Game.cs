@@ -1,0 +1,86 @@
+// Test helper: starts the host's scene with its own PlayerPrefs file and runs host commands,
+// returning what they print.
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public static class Game
+{
+    public static string PrefsFile { get; private set; }
+
+    /// <summary>A new start; prefs are "Key=value" pairs written before it (ints where they parse).</summary>
+    public static void Start(string size = "1920x1080", string prefsFile = null, params string[] prefs)
+    {
+        string[] wh = size.Split('x');
+        Screen.currentResolution = new Resolution { width = int.Parse(wh[0]), height = int.Parse(wh[1]) };
+        PrefsFile = prefsFile ?? Path.GetTempFileName();
+        PlayerPrefs.UseFile(PrefsFile);
+        if (prefsFile == null)
+        {
+            PlayerPrefs.SetInt("clear", 1);
+        }
+        foreach (string[] pair in prefs.Select(p => p.Split('=')))
+        {
+            if (int.TryParse(pair[1], out int number))
+            {
+                PlayerPrefs.SetInt(pair[0], number);
+            }
+            else
+            {
+                PlayerPrefs.SetString(pair[0], pair[1]);
+            }
+        }
+        Scene.Build();
+    }
+
+    /// <summary>Runs host commands and returns their output.</summary>
+    public static string Do(params string[] commands)
+    {
+        TextWriter console = Console.Out;
+        StringWriter output = new StringWriter();
+        Console.SetOut(output);
+        try
+        {
+            foreach (string command in commands)
+            {
+                Commands.Run(command);
+            }
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return output.ToString();
+    }
+
+    /// <summary>Starts a stage from the menu and waits until the ball is placed.</summary>
+    public static void Play(params string[] prefs)
+    {
+        Start(prefs: prefs);
+        Do("wait 3", "click StaticScript.ButtonMenuSinglePlay", "wait 3");
+    }
+
+    public static T Get<T>(string name) where T : class
+    {
+        return Scene.Find(name).GetComponent<T>();
+    }
+
+    public static string Text(string name)
+    {
+        return Get<UnityEngine.UI.Text>(name).text;
+    }
+
+    public static bool Active(string name)
+    {
+        return Scene.Find(name).activeInHierarchy;
+    }
+
+    public static Vector3 Position(string name)
+    {
+        return Scene.Find(name).transform.position;
+    }
+}
