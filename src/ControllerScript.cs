@@ -208,6 +208,7 @@ public class ControllerScript : MonoBehaviour {
         {
             x = UnityEngine.Random.Range(-1.7f, 4.8f);
         }
+        UpdateScore();
         txtBall.text = "x" + StaticScript.allBall;
         txtBall.transform.position = new Vector2(x, y - 0.7f);
         if (StaticScript.level > 5)
@@ -249,7 +250,6 @@ public class ControllerScript : MonoBehaviour {
             objGem.SetActive(true);
         }
         else { objGem.SetActive(false); }
-        UpdateScore();
         StaticScript.isTouched = false;
         StaticScript.isDoneTouched = true;
         // Setting Continue to 1 here makes CheckGameOver skip the ad offer later in this run.
