@@ -84,3 +84,29 @@ public static class Game
         return Scene.Find(name).transform.position;
     }
 }
+
+/// <summary>The web's stand-in, started in-process on a free port, with the game's requests
+/// redirected to it while a test runs; an apps file of the test's own may be given.</summary>
+public sealed class Web : IDisposable
+{
+    readonly Microsoft.AspNetCore.Builder.WebApplication app;
+
+    public Web(params string[] appsRows)
+    {
+        string[] args = { "--urls", "http://127.0.0.1:0" };
+        if (appsRows.Length > 0)
+        {
+            string file = Path.GetTempFileName();
+            File.WriteAllText(file, "name,id,title,rating,featured,banner,icon,video\n" + string.Join("\n", appsRows));
+            args = args.Concat(new[] { "--apps", file }).ToArray();
+        }
+        app = WebServer.Start(args);
+        Environment.SetEnvironmentVariable("WWW_REDIRECT", app.Urls.First());
+    }
+
+    public void Dispose()
+    {
+        Environment.SetEnvironmentVariable("WWW_REDIRECT", null);
+        app.StopAsync().Wait();
+    }
+}

@@ -51,8 +51,19 @@ public class iTween : MonoBehaviour
         tween.integers = args["from"] is int;
     }
 
+    /// <summary>A new tween replaces a running one of its kind on the target; a punch keeps the
+    /// scale that the one before it began with.</summary>
     static iTween Add(GameObject target, string kind, Vector3 from, Vector3 to, float time, Hashtable args)
     {
+        foreach (iTween running in target.GetComponents<iTween>())
+        {
+            if (running.kind == kind && !running.finished)
+            {
+                from = kind == "punch" ? running.from : from;
+                running.finished = true;
+                Destroy(running);
+            }
+        }
         iTween tween = target.AddComponent<iTween>();
         tween.kind = kind;
         tween.from = from;

@@ -58,7 +58,7 @@ namespace UnityEngine
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect, name = "sprite" };
+            return new Sprite { texture = texture, rect = rect, name = texture?.name ?? "sprite" };
         }
     }
 
