@@ -1000,8 +1000,7 @@ public class StaticScript : MonoBehaviour
         AddSound(1);
         isAskReplay = false;
 
-        byte[] mess = System.Text.Encoding.Default.GetBytes("No");
-        PlayGamesPlatform.Instance.RealTime.SendMessage(true, StaticScript.ourID, mess);
+        GetComponent<MultiScript>().NoSend();
         cvGameMultiOverAsk.GetComponent<Animator>().SetTrigger("isHide");
     }
     /// <summary>

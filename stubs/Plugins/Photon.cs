@@ -66,7 +66,7 @@ public class PhotonView : MonoBehaviour
 
     static string Format(object value)
     {
-        return Convert.ToString(value, CultureInfo.InvariantCulture);
+        return value is float number ? number.ToString("0.####", CultureInfo.InvariantCulture) : Convert.ToString(value, CultureInfo.InvariantCulture);
     }
 }
 

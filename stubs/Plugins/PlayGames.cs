@@ -26,7 +26,6 @@ namespace GooglePlayGames
 
         public ILocalUser localUser => this;
         public string userName => string.Empty;
-        public RealTimeMultiplayer RealTime { get; } = new RealTimeMultiplayer();
 
         public static void InitializeInstance(BasicApi.PlayGamesClientConfiguration configuration)
         {
@@ -61,14 +60,6 @@ namespace GooglePlayGames
         {
             Console.WriteLine("[PlayGames] ReportScore " + score + " to " + board);
             callback(true);
-        }
-    }
-
-    public class RealTimeMultiplayer
-    {
-        public void SendMessage(bool reliable, string participantId, byte[] data)
-        {
-            Console.WriteLine("[PlayGames] RealTime SendMessage to " + participantId);
         }
     }
 }
