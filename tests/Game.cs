@@ -34,26 +34,29 @@ public static class Game
                 PlayerPrefs.SetString(pair[0], pair[1]);
             }
         }
-        Scene.Build();
+        Capture(Scene.Build);
     }
 
-    /// <summary>Runs host commands and returns their output.</summary>
+    /// <summary>Runs host commands and returns their output; a script's exception fails the test.</summary>
     public static string Do(params string[] commands)
+    {
+        return Capture(() => Array.ForEach(commands, Commands.Run));
+    }
+
+    static string Capture(Action action)
     {
         TextWriter console = Console.Out;
         StringWriter output = new StringWriter();
         Console.SetOut(output);
         try
         {
-            foreach (string command in commands)
-            {
-                Commands.Run(command);
-            }
+            action();
         }
         finally
         {
             Console.SetOut(console);
         }
+        Assert.DoesNotContain("[Exception]", output.ToString());
         return output.ToString();
     }
 

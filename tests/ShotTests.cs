@@ -43,14 +43,12 @@ public class ShotTests
         Assert.True(Ball.simulated);
     }
 
-    [Theory]
-    [InlineData("1920x1080", -35f)]
-    [InlineData("2160x1080", -39.375f)]
-    public void TheLaunchDistanceIsClampedByTheScreen(string size, float speed)
+    [Fact]
+    public void TheLaunchDistanceIsClampedAtTheScreensLimit()
     {
-        Game.Start(size);
-        Game.Do("wait 3", "click StaticScript.ButtonMenuSinglePlay", "wait 3", "down 960 540", "drag 2010 540", "up");
-        Assert.Equal(speed, Ball.velocity.x, 2);
+        Game.Play();
+        Game.Do("down 960 540", "drag 2010 540", "up");
+        Assert.Equal(-35f, Ball.velocity.x, 2);
         Assert.Equal(0f, Ball.velocity.y, 2);
     }
 

@@ -71,22 +71,22 @@ namespace GoogleMobileAds.Api
         }
     }
 
-    public class InterstitialAd
+    /// <summary>What interstitials and rewarded videos share: loading, and closing after a show.</summary>
+    public abstract class FullScreenAd
     {
-        readonly string adUnitId;
         bool loaded;
-
-        public InterstitialAd(string adUnitId)
-        {
-            this.adUnitId = adUnitId;
-        }
 
         public event EventHandler<EventArgs> OnAdClosed;
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
 
-        public void LoadAd(AdRequest request)
+        public bool IsLoaded()
         {
-            Console.WriteLine("[Ads] interstitial LoadAd " + adUnitId);
+            return loaded;
+        }
+
+        protected void Load(string kind, string adUnitId)
+        {
+            Console.WriteLine("[Ads] " + kind + " LoadAd " + adUnitId);
             loaded = !AdService.FailLoading;
             if (!loaded)
             {
@@ -94,31 +94,48 @@ namespace GoogleMobileAds.Api
             }
         }
 
-        public bool IsLoaded()
+        /// <summary>A shown ad prints and is used up.</summary>
+        protected void Shown(string what)
         {
-            return loaded;
+            loaded = false;
+            Console.WriteLine("[Ads] " + what);
+        }
+
+        protected void Closed()
+        {
+            OnAdClosed?.Invoke(this, EventArgs.Empty);
+        }
+    }
+
+    public class InterstitialAd : FullScreenAd
+    {
+        readonly string adUnitId;
+
+        public InterstitialAd(string adUnitId)
+        {
+            this.adUnitId = adUnitId;
+        }
+
+        public void LoadAd(AdRequest request)
+        {
+            Load("interstitial", adUnitId);
         }
 
         public void Show()
         {
-            if (loaded)
+            if (IsLoaded())
             {
-                loaded = false;
-                Console.WriteLine("[Ads] interstitial Show");
-                OnAdClosed?.Invoke(this, EventArgs.Empty);
+                Shown("interstitial Show");
+                Closed();
             }
         }
     }
 
-    public class RewardBasedVideoAd
+    public class RewardBasedVideoAd : FullScreenAd
     {
-        bool loaded;
-
         public static RewardBasedVideoAd Instance { get; private set; } = new RewardBasedVideoAd();
 
         public event EventHandler<Reward> OnAdRewarded;
-        public event EventHandler<EventArgs> OnAdClosed;
-        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
 
         /// <summary>For the host: a new start drops the handlers of the last one.</summary>
         public static void Reset()
@@ -128,33 +145,22 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request, string adUnitId)
         {
-            Console.WriteLine("[Ads] video LoadAd " + adUnitId);
-            loaded = !AdService.FailLoading;
-            if (!loaded)
-            {
-                OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = "No fill" });
-            }
-        }
-
-        public bool IsLoaded()
-        {
-            return loaded;
+            Load("video", adUnitId);
         }
 
         /// <summary>Plays the video: rewarded, then closed; closed alone when it is cut short.</summary>
         public void Show()
         {
-            if (loaded)
+            if (IsLoaded())
             {
-                loaded = false;
                 bool early = AdService.CloseNextVideoEarly;
                 AdService.CloseNextVideoEarly = false;
-                Console.WriteLine("[Ads] video Show" + (early ? ", closed before its end" : ""));
+                Shown("video Show" + (early ? ", closed before its end" : ""));
                 if (!early)
                 {
                     OnAdRewarded?.Invoke(this, new Reward { Type = "reward", Amount = 1 });
                 }
-                OnAdClosed?.Invoke(this, EventArgs.Empty);
+                Closed();
             }
         }
     }
