@@ -7,7 +7,6 @@ namespace GoogleMobileAds.Api
 {
     public enum AdPosition
     {
-        Bottom,
         BottomRight
     }
 

@@ -14,9 +14,7 @@ public class PunRPC : Attribute
 
 public enum PhotonTargets
 {
-    All,
-    Others,
-    MasterClient
+    Others
 }
 
 public enum ClientState
@@ -28,8 +26,7 @@ public enum ClientState
 
 public enum DisconnectCause
 {
-    ExceptionOnConnect,
-    DisconnectByServerTimeout
+    ExceptionOnConnect
 }
 
 public class RoomOptions

@@ -8,7 +8,6 @@ namespace Spine
     public class TrackEntry
     {
         public string Name { get; internal set; }
-        public bool Loop { get; internal set; }
     }
 
     public class AnimationState
@@ -19,12 +18,12 @@ namespace Spine
         public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
         {
             Queue(trackIndex).Clear();
-            return current[trackIndex] = new TrackEntry { Name = animationName, Loop = loop };
+            return current[trackIndex] = new TrackEntry { Name = animationName };
         }
 
         public TrackEntry AddAnimation(int trackIndex, string animationName, bool loop, float delay)
         {
-            TrackEntry entry = new TrackEntry { Name = animationName, Loop = loop };
+            TrackEntry entry = new TrackEntry { Name = animationName };
             Queue(trackIndex).Add(entry);
             return entry;
         }

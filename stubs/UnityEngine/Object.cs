@@ -21,12 +21,12 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object
         {
-            GameObject source = original as GameObject ?? (original as Component).gameObject;
+            GameObject source = original as GameObject;
             GameObject clone = Engine.Clone(source);
             clone.name = source.name + "(Clone)";
             clone.transform.localPosition = source.transform.position;
             clone.SetActive(source.activeSelf);
-            return original is GameObject ? clone as T : clone.components[source.components.IndexOf(original as Component)] as T;
+            return clone as T;
         }
 
         public static void Destroy(Object obj, float t = 0f)

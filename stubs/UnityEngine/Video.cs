@@ -24,7 +24,6 @@ namespace UnityEngine.Video
         public string url { get; set; }
         public VideoAudioOutputMode audioOutputMode { get; set; }
         public bool isPrepared { get; private set; }
-        public bool isPlaying { get; private set; }
         public Texture texture { get; private set; }
 
         public void Prepare()
@@ -35,7 +34,6 @@ namespace UnityEngine.Video
 
         public void Play()
         {
-            isPlaying = true;
             Console.WriteLine("[Video] Play " + url);
         }
     }

@@ -21,7 +21,6 @@ namespace UnityEngine
         }
 
         public string url { get; }
-        public bool isDone => task.IsCompleted;
         public string error { get { Wait(); return failure; } }
         public byte[] bytes { get { Wait(); return data ?? new byte[0]; } }
         public string text => System.Text.Encoding.UTF8.GetString(bytes);
