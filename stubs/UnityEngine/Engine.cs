@@ -135,7 +135,15 @@ namespace UnityEngine
                 o.destroyed = true;
                 objects.Remove(o);
                 invokes.RemoveAll(i => i.target.gameObject == o);
-                coroutines.RemoveAll(c => c.owner.gameObject == o);
+                StopCoroutines(o);
+            }
+        }
+
+        static void StopCoroutines(GameObject o)
+        {
+            foreach (Coroutine coroutine in coroutines.Where(c => c.owner.gameObject == o))
+            {
+                coroutine.done = true;
             }
         }
 
@@ -171,7 +179,7 @@ namespace UnityEngine
                 }
                 else if (before[i] && !o.activeInHierarchy)
                 {
-                    coroutines.RemoveAll(c => c.owner.gameObject == o);
+                    StopCoroutines(o);
                     foreach (Behaviour behaviour in o.components.OfType<Behaviour>().Where(b => b.awoken).ToList())
                     {
                         Send(behaviour, "OnDisable");
