@@ -97,7 +97,7 @@ public static class Commands
         {
             Input.mousePosition = new Vector3(float.Parse(args[0], CultureInfo.InvariantCulture), float.Parse(args[1], CultureInfo.InvariantCulture));
         }
-        GameObject surface = new[] { "Controller", "Multi" }.Select(Scene.Find).FirstOrDefault(o => o != null && o.activeInHierarchy);
+        GameObject surface = FirstActive("Controller", "Multi");
         if (surface == null)
         {
             Console.WriteLine("no touch surface");
@@ -106,16 +106,17 @@ public static class Commands
         surface.SendMessage(message);
     }
 
-    static GameObject ActiveBall()
+    /// <summary>The first of the named objects that is active: the touch surface, the flying ball.</summary>
+    static GameObject FirstActive(params string[] names)
     {
-        return new[] { "Ball", "BallMulti" }.Select(Scene.Find).FirstOrDefault(o => o != null && o.activeInHierarchy);
+        return names.Select(Scene.Find).FirstOrDefault(o => o != null && o.activeInHierarchy);
     }
 
     /// <summary>The flying ball meets the named object; an inactive object or a disabled collider gives no contact.</summary>
     static void Contact(string name, string message)
     {
         GameObject obj = Object(name);
-        GameObject ball = ActiveBall();
+        GameObject ball = FirstActive("Ball", "BallMulti");
         Collider2D collider = obj.GetComponent<Collider2D>();
         if (ball == null || !obj.activeInHierarchy || collider == null || !collider.enabled)
         {
@@ -181,7 +182,7 @@ public static class Commands
             }
         }
         Console.WriteLine("sounds playing: " + string.Join(", ", Children(Scene.Find("objsound")).Where(o => o.activeSelf).Select(o => o.name.Replace("(Clone)", ""))));
-        if (ActiveBall() is GameObject ball)
+        if (FirstActive("Ball", "BallMulti") is GameObject ball)
         {
             Rigidbody2D body = ball.GetComponent<Rigidbody2D>();
             Console.WriteLine("ball " + ball.name + ": at " + (Vector2)ball.transform.position + " velocity " + body.velocity + (body.simulated ? " flying" : " resting"));

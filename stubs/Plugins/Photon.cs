@@ -70,6 +70,7 @@ public class PhotonView : MonoBehaviour
 public static class PhotonNetwork
 {
     static readonly Dictionary<string, Room> rooms = new Dictionary<string, Room>();
+    static readonly object[] gameFull = { (short)32765, "Game full" };
 
     public static ClientState connectionStateDetailed { get; private set; } = ClientState.Disconnected;
     public static PhotonPlayer player { get; private set; } = new PhotonPlayer();
@@ -94,7 +95,7 @@ public static class PhotonNetwork
         }
         if (target.PlayerCount >= target.maxPlayers)
         {
-            Callback("OnPhotonJoinRoomFailed", (object)new object[] { (short)32765, "Game full" });
+            Callback("OnPhotonJoinRoomFailed", gameFull);
             return true;
         }
         target.players.Add(player);
@@ -154,7 +155,7 @@ public static class PhotonNetwork
         }
         else
         {
-            Callback(name, name == "OnPhotonJoinRoomFailed" ? new object[] { (short)32765, "Game full" } : null);
+            Callback(name, name == "OnPhotonJoinRoomFailed" ? gameFull : null);
         }
     }
 
