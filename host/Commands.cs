@@ -75,7 +75,8 @@ public static class Commands
         return Scene.Find(name) ?? throw new UnknownException("unknown object: " + name);
     }
 
-    /// <summary>A button: the public method of the scene's script, given the named object or its Button.</summary>
+    /// <summary>A button: the public method of the scene's script, given the named object or its Button;
+    /// an inactive object or a Button that is not interactable takes no click.</summary>
     static void Click(string target, string argument)
     {
         string[] parts = target.Split('.');
@@ -83,11 +84,17 @@ public static class Commands
             ?? throw new UnknownException("unknown script: " + parts[0]);
         MethodInfo method = script.GetType().GetMethod(parts.Length > 1 ? parts[1] : "", BindingFlags.Instance | BindingFlags.Public)
             ?? throw new UnknownException("unknown method: " + target);
-        object[] values = method.GetParameters().Select(p =>
+        GameObject obj = argument == null ? null : Object(argument);
+        if (obj != null && (!obj.activeInHierarchy || obj.GetComponent<Button>()?.interactable == false))
         {
-            GameObject obj = Object(argument ?? throw new UnknownException(target + " needs an object"));
-            return p.ParameterType == typeof(GameObject) ? obj : (object)obj.GetComponent<Button>();
-        }).ToArray();
+            Console.WriteLine("no click: " + argument + " is inactive or not interactable");
+            return;
+        }
+        object[] values = method.GetParameters().Select(p => p.ParameterType == typeof(GameObject) ? obj : (object)obj?.GetComponent<Button>()).ToArray();
+        if (values.Length > 0 && obj == null)
+        {
+            throw new UnknownException(target + " needs an object");
+        }
         Engine.Call(script, method, values);
     }
 
@@ -112,13 +119,13 @@ public static class Commands
         return names.Select(Scene.Find).FirstOrDefault(o => o != null && o.activeInHierarchy);
     }
 
-    /// <summary>The flying ball meets the named object; an inactive object or a disabled collider gives no contact.</summary>
+    /// <summary>The flying ball meets the named object; an inactive object, a disabled collider or a ball at rest gives no contact.</summary>
     static void Contact(string name, string message)
     {
         GameObject obj = Object(name);
         GameObject ball = FirstActive("Ball", "BallMulti");
         Collider2D collider = obj.GetComponent<Collider2D>();
-        if (ball == null || !obj.activeInHierarchy || collider == null || !collider.enabled)
+        if (ball == null || !ball.GetComponent<Rigidbody2D>().simulated || !obj.activeInHierarchy || collider == null || !collider.enabled)
         {
             Console.WriteLine("no contact with " + name);
             return;
@@ -128,6 +135,11 @@ public static class Commands
 
     static void Photon(string[] args)
     {
+        if ((args[0] == "join" || args[0] == "leave") && PhotonNetwork.room == null)
+        {
+            Console.WriteLine("no opponent can " + args[0] + ": we are in no room");
+            return;
+        }
         switch (args[0])
         {
             case "wait": PhotonNetwork.AddWaitingPlayer(args[1], args.Length > 2 ? args[2] : "room0"); break;
@@ -202,7 +214,7 @@ public static class Commands
     static void Show(GameObject obj)
     {
         Console.WriteLine(obj.name + ": " + (obj.activeInHierarchy ? "active" : obj.activeSelf ? "active, under an inactive parent" : "inactive")
-            + ", at " + (Vector2)obj.transform.position + ", scale " + (Vector2)obj.transform.localScale + ", " + obj.transform.childCount + " children");
+            + ", at " + (Vector2)obj.transform.position + ", rotation " + obj.transform.eulerAngles + ", scale " + (Vector2)obj.transform.localScale + ", " + obj.transform.childCount + " children");
         foreach (Component c in obj.GetComponents<Component>())
         {
             string state = null;

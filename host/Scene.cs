@@ -140,7 +140,7 @@ public static class Scene
         Make("txtWinLoseOver", "cvGameOverMulti", true, typeof(Image));
         Make("txtScoreOverMulti", "cvGameOverMulti", true, typeof(Text));
         Make("objAddGem", "cvGameOverMulti", false);
-        foreach (string popup in new[] { "txtBallAdd", "objEffScore", "objEffCombo", "objEffPerfect", "objEffRo", "txtNotification", "txtAnswer", "objWarningReward", "objEffBuyBall", "objAddGem" })
+        foreach (string popup in new[] { "txtBallAdd", "objEffScore", "objEffCombo", "objEffPerfect", "objEffRo", "txtNotification", "txtAnswer", "objWarningReward", "objEffBuyBall", "objAddGem", "objTxtDisconect" })
         {
             Find(popup).AddComponent<NewBehaviourScript>();
         }

@@ -72,6 +72,12 @@ public static class Game
         Do("wait 3", "click StaticScript.ButtonMenuSinglePlay", "wait 3");
     }
 
+    /// <summary>Launches the ball with a drag up and to the right, then runs the commands that follow.</summary>
+    public static string Shoot(params string[] then)
+    {
+        return Do(new[] { "down 960 540", "drag 1260 390", "up" }.Concat(then).ToArray());
+    }
+
     public static T Get<T>(string name) where T : class
     {
         return Scene.Find(name).GetComponent<T>();

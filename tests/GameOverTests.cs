@@ -8,7 +8,7 @@ public class GameOverTests
     public void J5_OutOfBallsOffersAVideoForTwoMoreBalls()
     {
         Game.Play("AllBall=1");
-        Game.Do("hit OutSide");
+        Game.Shoot("hit OutSide");
         Assert.True(Game.Active("cvGameAskAddBall"));
         string output = Game.Do("click StaticScript.ButtonAskAddBall");
         Assert.Contains("[Ads] video Show", output);
@@ -23,7 +23,7 @@ public class GameOverTests
     public void DecliningTheOfferEndsTheRunAndResetsIt()
     {
         Game.Play("AllBall=1", "Score=12345", "Best=12345", "Level=3", "Combo=4");
-        Game.Do("hit OutSide", "click StaticScript.ButtonAskAddBallNo");
+        Game.Shoot("hit OutSide", "click StaticScript.ButtonAskAddBallNo");
         Assert.True(Game.Active("cvGameOver"));
         Assert.Equal("12345", Game.Text("txtScoreOver"));
         Assert.Equal("12.345", Game.Text("txtBestOver"));
@@ -37,7 +37,7 @@ public class GameOverTests
     public void TheOfferEndsTheRunWhenItsCountdownRunsOut()
     {
         Game.Play("AllBall=1");
-        Game.Do("hit OutSide", "wait 4");
+        Game.Shoot("hit OutSide", "wait 4");
         Assert.True(Game.Active("cvGameAskAddBall"));
         Game.Do("wait 1.5");
         Assert.False(Game.Active("cvGameAskAddBall"));
@@ -50,7 +50,8 @@ public class GameOverTests
     public void WithoutAnOfferTheRunEndsAtOnce(string saved, string before)
     {
         Game.Play("AllBall=1", saved);
-        Game.Do(before, "hit OutSide");
+        Game.Do(before);
+        Game.Shoot("hit OutSide");
         Assert.False(Game.Active("cvGameAskAddBall"));
         Assert.True(Game.Active("cvGameOver"));
     }
@@ -59,7 +60,7 @@ public class GameOverTests
     public void AVideoClosedEarlyEndsTheRun()
     {
         Game.Play("AllBall=1", "Score=7");
-        Game.Do("hit OutSide", "ad early", "click StaticScript.ButtonAskAddBall");
+        Game.Shoot("hit OutSide", "ad early", "click StaticScript.ButtonAskAddBall");
         Assert.True(Game.Active("cvGameOver"));
         Assert.Equal("7", Game.Text("txtScoreOver"));
         Assert.Equal(10, StaticScript.allBall);
@@ -69,7 +70,7 @@ public class GameOverTests
     public void EveryFourthGameOverAsksForARating()
     {
         Game.Play("AllBall=1", "Rate=3", "Continue=1");
-        Game.Do("hit OutSide");
+        Game.Shoot("hit OutSide");
         Assert.True(Game.Active("cvGameRating"));
         Assert.False(Game.Active("cvGameOver"));
         Assert.Equal(0, PlayerPrefs.GetInt("Rate"));
@@ -79,7 +80,7 @@ public class GameOverTests
         Assert.True(Game.Active("cvGameOver"));
 
         Game.Play("AllBall=1", "Rate=3", "Continue=1");
-        Game.Do("hit OutSide", "click StaticScript.ButtonRateClose", "wait 1");
+        Game.Shoot("hit OutSide", "click StaticScript.ButtonRateClose", "wait 1");
         Assert.False(Game.Active("cvGameRating"));
         Assert.True(Game.Active("cvGameOver"));
     }

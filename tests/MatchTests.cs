@@ -7,8 +7,8 @@ public class MatchTests
 {
     static readonly string[] OurHit = { "down 960 540", "drag 1260 390", "up", "pass Check", "pass Duoi", "hit OutSide" };
     static readonly string[] OurMiss = { "down 960 540", "drag 1260 390", "up", "hit OutSide" };
-    static readonly string[] BobHit = { "rpc Shot 4 0", "pass Check", "pass Duoi", "hit OutSide" };
-    static readonly string[] BobMiss = { "rpc Shot 4 0", "hit OutSide" };
+    static readonly string[] BobHit = { "rpc Shot 4 0", "rpc MouseDown 0 0", "rpc MouseDrag 2 -1 2.236", "rpc MouseUp -2 1 2.236", "pass Check", "pass Duoi", "hit OutSide" };
+    static readonly string[] BobMiss = { "rpc Shot 4 0", "rpc MouseDown 0 0", "rpc MouseDrag 2 -1 2.236", "rpc MouseUp -2 1 2.236", "hit OutSide" };
 
     /// <summary>We host the room and Bob joins; the match runs once the loading clip has ended.</summary>
     static string Host(params string[] prefs)

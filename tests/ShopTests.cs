@@ -81,7 +81,7 @@ public class ShopTests
     public void TheGameOverRewardButtonGivesFiftyGems()
     {
         Game.Play("AllBall=1", "Continue=1");
-        Game.Do("hit OutSide");
+        Game.Shoot("hit OutSide");
         Assert.True(Game.Active("objBtnRewardOver"));
         Game.Do("click StaticScript.ButtonOverReward objBtnRewardOver");
         Assert.False(Game.Active("objBtnRewardOver"));

@@ -56,7 +56,7 @@ public class ShotTests
     public void J4_ACleanShotScoresTwiceTheComboAndEarnsABall()
     {
         Game.Play("AllBall=8");
-        Game.Do("down 960 540", "drag 1260 390", "up", "wait 1", "pass Check", "pass Duoi", "hit OutSide");
+        Game.Shoot("wait 1", "pass Check", "pass Duoi", "hit OutSide");
         Assert.Equal(2, StaticScript.score);
         Assert.Equal(9, StaticScript.allBall);
         Assert.Equal(2, StaticScript.combo);
@@ -79,11 +79,11 @@ public class ShotTests
     public void ShotResultsFollowTheComboAndBallRules()
     {
         Game.Play("Combo=3", "AllBall=10", "Score=5");
-        Game.Do("hit Tren", "pass Check", "pass Duoi", "hit OutSide");
+        Game.Shoot("hit Tren", "pass Check", "pass Duoi", "hit OutSide");
         Assert.Equal(8, StaticScript.score);
         Assert.Equal(4, StaticScript.combo);
         Assert.Equal(10, StaticScript.allBall);
-        Game.Do("hit OutSide");
+        Game.Shoot("hit OutSide");
         Assert.Equal(8, StaticScript.score);
         Assert.Equal(9, StaticScript.allBall);
         Assert.Equal(1, StaticScript.combo);
@@ -99,7 +99,7 @@ public class ShotTests
         {
             Game.Play();
         }
-        Game.Do("pass objGem");
+        Game.Shoot("pass objGem");
         Assert.Equal(1, StaticScript.gem);
         Assert.Equal(1, PlayerPrefs.GetInt("Gem"));
         Assert.Equal("1", Game.Text("txtGem"));
@@ -111,7 +111,7 @@ public class ShotTests
     public void TheTenthShotMovesToTheNextStage()
     {
         Game.Play("BallLeft=1");
-        Game.Do("hit OutSide");
+        Game.Shoot("hit OutSide");
         Assert.Equal(2, StaticScript.level);
         Assert.Equal(10, StaticScript.ballLeft);
         Assert.Equal("STAGE 2", Game.Text("txtStage"));

@@ -18,13 +18,17 @@ public class WebTests
             Assert.True(Game.Active("objGift"));
             Assert.StartsWith("07:59:5", Game.Text("txtGift"));
             Assert.Contains("[Notification] in 08:00:00: New Gift", output);
-            Assert.InRange(PlayerPrefs.GetInt("Gift"), Now - 10, Now);
+            int start = PlayerPrefs.GetInt("Gift");
+            Assert.InRange(start, Now - 10, Now);
             Assert.False(Game.Get<Button>("objGift").interactable);
+            Assert.Contains("no click", Game.Do("click StaticScript.ButtonClaimGift objGift"));
+            Assert.Equal(5, StaticScript.gem);
+            Assert.Equal(start, PlayerPrefs.GetInt("Gift"));
 
             Game.Start(prefs: new[] { "Gem=5", "Gift=" + (Now - 30000) });
             Game.Do("wait 5");
             Assert.Equal("CLAIM", Game.Text("txtGift"));
-            Game.Do("click StaticScript.ButtonClaimGift objGift");
+            Game.Do("click StaticScript.ButtonClaimGift objGift", "click StaticScript.ButtonClaimGift objGift");
             Assert.Equal(105, StaticScript.gem);
             Assert.Equal(105, PlayerPrefs.GetInt("Gem"));
             Assert.False(Game.Get<Button>("objGift").interactable);

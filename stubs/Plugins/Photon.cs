@@ -128,19 +128,19 @@ public static class PhotonNetwork
         target.players.Add(new PhotonPlayer { NickName = nickName });
     }
 
-    /// <summary>For the host: an opponent joins our room.</summary>
+    /// <summary>For the host: an opponent joins our room (only while we are in one).</summary>
     public static void OpponentJoins(string nickName)
     {
         PhotonPlayer other = new PhotonPlayer { NickName = nickName };
-        room?.players.Add(other);
+        room.players.Add(other);
         Callback("OnPhotonPlayerConnected", other);
     }
 
-    /// <summary>For the host: the opponent leaves our room.</summary>
+    /// <summary>For the host: the opponent leaves our room (only while we are in one).</summary>
     public static void OpponentLeaves()
     {
-        PhotonPlayer other = room?.players.FirstOrDefault(p => p != player) ?? new PhotonPlayer();
-        room?.players.Remove(other);
+        PhotonPlayer other = room.players.FirstOrDefault(p => p != player) ?? new PhotonPlayer();
+        room.players.Remove(other);
         Callback("OnPhotonPlayerDisconnected", other);
     }
 
@@ -150,6 +150,7 @@ public static class PhotonNetwork
         if (name == "OnFailedToConnectToPhoton")
         {
             connectionStateDetailed = ClientState.Disconnected;
+            room?.players.Remove(player);
             room = null;
             Callback(name, DisconnectCause.ExceptionOnConnect);
         }
