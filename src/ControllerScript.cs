@@ -375,17 +375,20 @@ public class ControllerScript : MonoBehaviour {
     }
 
     /// <summary>
-    /// Same reset as GameOver, but with no sound. It leaves StaticScript.ballLeft and the hand hint
-    /// as they are.
+    /// Same reset as GameOver, but with no sound.
     /// </summary>
     public void GameOverNoSound()
     {
+        CancelInvoke("EnableEffectHand");
+        objEffHand.SetActive(false);
+        objCvPlay.SetActive(false);
         txtScoreOver.text = StaticScript.score.ToString();
         txtBestOver.text = StaticScript.best.ToString("#,##0").Replace(",", ".");
         StaticScript.allBall = 10;
         StaticScript.level = 1;
         StaticScript.score = 0;
         StaticScript.combo = 1;
+        StaticScript.ballLeft = 10;
         PlayerPrefs.SetInt("AllBall", 10);
         PlayerPrefs.SetInt("BallLeft", 10);
         PlayerPrefs.SetInt("Level", 1);

@@ -1113,6 +1113,7 @@ public class StaticScript : MonoBehaviour
     }
     public void Yes(float[] _fl)
     {
+        isAskReplay = false;
         objLoadingMulti.SetActive(true);
 
         cvGameOverMulti.GetComponent<Animator>().SetTrigger("isHide");

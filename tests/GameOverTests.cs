@@ -57,13 +57,18 @@ public class GameOverTests
     }
 
     [Fact]
-    public void AVideoClosedEarlyEndsTheRun()
+    public void AVideoClosedEarlyEndsTheRunWithTheSameReset()
     {
         Game.Play("AllBall=1", "Score=7");
         Game.Shoot("hit OutSide", "ad early", "click StaticScript.ButtonAskAddBall");
         Assert.True(Game.Active("cvGameOver"));
+        Assert.False(Game.Active("objCvPlay"));
         Assert.Equal("7", Game.Text("txtScoreOver"));
         Assert.Equal(10, StaticScript.allBall);
+        Game.Do("click StaticScript.ButtonOverHome", "wait 1", "click StaticScript.ButtonMenuSinglePlay", "wait 3");
+        Assert.Equal("10/10", Game.Text("txtBall"));
+        Game.Shoot("hit OutSide");
+        Assert.Equal(1, StaticScript.level);
     }
 
     [Fact]

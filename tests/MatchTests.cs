@@ -232,6 +232,25 @@ public class MatchTests
     }
 
     [Fact]
+    public void AfterAnAcceptedRematchWeCanInviteAgain()
+    {
+        Host();
+        for (int shot = 0; shot < 5; shot++)
+        {
+            Game.Do(OurMiss);
+            Game.Do(BobMiss);
+        }
+        Game.Do("click StaticScript.ButtonMultiOverReplay", "rpc Yes 4 0.5", "wait 1.2");
+        for (int shot = 0; shot < 5; shot++)
+        {
+            Game.Do(BobMiss);
+            Game.Do(OurMiss);
+        }
+        Assert.True(Game.Active("cvGameOverMulti"));
+        Assert.Contains("[Photon] RPC Replay() to Others", Game.Do("click StaticScript.ButtonMultiOverReplay"));
+    }
+
+    [Fact]
     public void HomeFromTheMatchOverScreenLeavesTheRoom()
     {
         Host();
