@@ -167,7 +167,7 @@ public static class Scene
         for (int i = 0; i < sounds.Length; i++)
         {
             sounds[i] = Prefab("sound" + i, prefabs);
-            sounds[i].AddComponent<AudioSource>().clip = AudioClip.Create("sound" + i, 44100, 1, 44100, false);
+            sounds[i].AddComponent<AudioSource>().clip = new AudioClip { length = 1 };
             sounds[i].AddComponent<EndSoundScript>();
         }
         GameObject[] effects = new GameObject[22];
@@ -297,8 +297,7 @@ public static class Scene
             list = sprites[name] = new Sprite[spriteCounts[name]];
             for (int i = 0; i < list.Length; i++)
             {
-                list[i] = Sprite.Create(null, new Rect(0, 0, 64, 64), new Vector2(0.5f, 0.5f));
-                list[i].name = name + i;
+                list[i] = new Sprite { name = name + i };
             }
         }
         return list;

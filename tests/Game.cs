@@ -10,16 +10,22 @@ using Xunit;
 
 public static class Game
 {
-    /// <summary>Where the game's requests go when no web stand-in runs: a closed port here, so
-    /// that they fail at once and no test reaches for a host outside this machine.</summary>
+    /// <summary>A closed local port: with no web stand-in running, requests fail at once and stay
+    /// on this machine.</summary>
     public const string Offline = "http://127.0.0.1:1";
 
     public static string PrefsFile { get; private set; }
 
+    /// <summary>The tests choose where requests go, whatever the shell has set.</summary>
+    [System.Runtime.CompilerServices.ModuleInitializer]
+    internal static void GoOffline()
+    {
+        Environment.SetEnvironmentVariable("WWW_REDIRECT", Offline);
+    }
+
     /// <summary>A new start; prefs are "Key=value" pairs written before it (ints where they parse).</summary>
     public static void Start(string size = "1920x1080", string prefsFile = null, params string[] prefs)
     {
-        Environment.SetEnvironmentVariable("WWW_REDIRECT", Environment.GetEnvironmentVariable("WWW_REDIRECT") ?? Offline);
         string[] wh = size.Split('x');
         Screen.currentResolution = new Resolution { width = int.Parse(wh[0]), height = int.Parse(wh[1]) };
         PrefsFile = prefsFile ?? Path.GetTempFileName();

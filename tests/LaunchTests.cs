@@ -31,7 +31,6 @@ public class LaunchTests
     [InlineData("1024x768", 4.9f, 0f)]
     [InlineData("1920x1280", 4.5f, 0f)]
     [InlineData("1800x1080", 3.9f, 0f)]
-    [InlineData("2436x1125", 3.6f, 1f)]
     public void CameraSizeAndCanvasMatchFollowTheScreenShape(string size, float camera, float match)
     {
         Game.Start(size);

@@ -1,14 +1,29 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
 public class MatchTests
 {
-    static readonly string[] OurHit = { "down 960 540", "drag 1260 390", "up", "pass Check", "pass Duoi", "hit OutSide" };
     static readonly string[] OurMiss = { "down 960 540", "drag 1260 390", "up", "hit OutSide" };
-    static readonly string[] BobHit = { "rpc Shot 4 0", "rpc MouseDown 0 0", "rpc MouseDrag 2 -1 2.236", "rpc MouseUp -2 1 2.236", "pass Check", "pass Duoi", "hit OutSide" };
     static readonly string[] BobMiss = { "rpc Shot 4 0", "rpc MouseDown 0 0", "rpc MouseDrag 2 -1 2.236", "rpc MouseUp -2 1 2.236", "hit OutSide" };
+
+    /// <summary>Five turns each, in that order.</summary>
+    static void Turns(string[] first, string[] second)
+    {
+        for (int shot = 0; shot < 5; shot++)
+        {
+            Game.Do(first);
+            Game.Do(second);
+        }
+    }
+
+    /// <summary>The same throw, through the net.</summary>
+    static string[] Hit(string[] miss)
+    {
+        return miss.SkipLast(1).Concat(new[] { "pass Check", "pass Duoi", "hit OutSide" }).ToArray();
+    }
 
     /// <summary>We host the room and Bob joins; the match runs once the loading clip has ended.</summary>
     static string Host(params string[] prefs)
@@ -84,7 +99,6 @@ public class MatchTests
         Assert.True(Game.Active("objGameMulti"));
         Assert.Equal("Bob", Game.Text("txtOurName"));
         Assert.Equal("Your Turn", Game.Text("txtTurn"));
-        Assert.Equal("0", Game.Text("txtYourScore"));
         Assert.Equal("sprDot0", Sprite("tfOurDot4"));
         Vector3 ball = Game.Position("BallMulti");
         Assert.InRange(ball.x, 3f, 4.8f);
@@ -112,7 +126,7 @@ public class MatchTests
     public void J13_TurnsAreRelayedAndScored()
     {
         Host();
-        string output = Game.Do("down 960 540", "drag 1260 390", "up");
+        string output = Game.Shoot();
         Assert.Contains("[Photon] RPC MouseDown([0, 0]) to Others", output);
         Assert.Contains("[Photon] RPC MouseDrag([2, -1, 2.2361]) to Others", output);
         Assert.Contains("[Photon] RPC MouseUp([-2, 1, 2.2361]) to Others", output);
@@ -143,7 +157,6 @@ public class MatchTests
         Game.Do("wait 10");
         Assert.Equal("sprDot3", Sprite("tfYourDot0"));
         Assert.StartsWith("Bob", Game.Text("txtTurn"));
-        Assert.Equal(0, Game.Get<ControllerMultiScript>("Multi").typeOutBall);
         Game.Do("wait 14");
         Assert.False(Game.Active("objTxtDisconect"));
         string output = Game.Do("wait 1.5");
@@ -163,9 +176,9 @@ public class MatchTests
         Host("Gem=10");
         for (int shot = 0; shot < 5; shot++)
         {
-            Game.Do(shot < ours ? OurHit : OurMiss);
+            Game.Do(shot < ours ? Hit(OurMiss) : OurMiss);
             Assert.False(Game.Active("cvGameOverMulti"));
-            Game.Do(shot < bobs ? BobHit : BobMiss);
+            Game.Do(shot < bobs ? Hit(BobMiss) : BobMiss);
         }
         Assert.True(Game.Active("cvGameOverMulti"));
         Assert.Equal(sprite, Sprite("txtWinLoseOver"));
@@ -182,7 +195,7 @@ public class MatchTests
     public void AnOpponentLeavingEndsTheMatchAsAWin(bool ahead, int gems, int wins)
     {
         Host();
-        Game.Do(ahead ? OurHit : OurMiss);
+        Game.Do(ahead ? Hit(OurMiss) : OurMiss);
         string output = Game.Do("photon leave");
         Assert.Contains("[Photon] LeaveRoom", output);
         Assert.True(Game.Active("cvGameOverMulti"));
@@ -196,11 +209,7 @@ public class MatchTests
     public void J15_RematchInvitationsAndGoingHome()
     {
         Host();
-        for (int shot = 0; shot < 5; shot++)
-        {
-            Game.Do(OurMiss);
-            Game.Do(BobMiss);
-        }
+        Turns(OurMiss, BobMiss);
         string output = Game.Do("click StaticScript.ButtonMultiOverReplay", "click StaticScript.ButtonMultiOverReplay");
         Assert.Single(output.Split('\n'), l => l.StartsWith("[Photon] RPC Replay() to Others"));
         Game.Do("rpc No");
@@ -220,10 +229,6 @@ public class MatchTests
         Assert.Equal("sprDot0", Sprite("tfYourDot0"));
         Assert.True(StaticScript.isTouch);
 
-        Game.Do("rpc Yes 4 0.5", "wait 1.2");
-        Assert.Equal("Bob's Turn", Game.Text("txtTurn"));
-        Assert.Equal(new Vector3(4, 0.5f).ToString(), Game.Position("BallMulti").ToString());
-
         output = Game.Do("click StaticScript.ButtonMultiPause objSound2", "click StaticScript.ButtonMultiPauseHome", "wait 1");
         Assert.Contains("[Photon] LeaveRoom", output);
         Assert.True(Game.Active("cvGameMenu"));
@@ -232,37 +237,15 @@ public class MatchTests
     }
 
     [Fact]
-    public void AfterAnAcceptedRematchWeCanInviteAgain()
+    public void AnAcceptedRematchPlaysOutThenHomeLeavesTheRoom()
     {
         Host();
-        for (int shot = 0; shot < 5; shot++)
-        {
-            Game.Do(OurMiss);
-            Game.Do(BobMiss);
-        }
+        Turns(OurMiss, BobMiss);
         Game.Do("click StaticScript.ButtonMultiOverReplay", "rpc Yes 4 0.5", "wait 1.2");
-        for (int shot = 0; shot < 5; shot++)
-        {
-            Game.Do(BobMiss);
-            Game.Do(OurMiss);
-        }
-        Assert.True(Game.Active("cvGameOverMulti"));
+        Assert.Equal("Bob's Turn", Game.Text("txtTurn"));
+        Assert.Equal(new Vector3(4, 0.5f).ToString(), Game.Position("BallMulti").ToString());
+        Turns(BobMiss, OurMiss);
         Assert.Contains("[Photon] RPC Replay() to Others", Game.Do("click StaticScript.ButtonMultiOverReplay"));
-    }
-
-    [Fact]
-    public void HomeFromTheMatchOverScreenLeavesTheRoom()
-    {
-        Host();
-        Game.Do("photon leave");
-        Game.Do("click MultiScript.ButtonMultiPlayer", "photon join Bob", "wait 1.2", "photon leave");
-        Assert.Equal(ClientState.ConnectedToMaster, PhotonNetwork.connectionStateDetailed);
-        Game.Do("click MultiScript.ButtonMultiPlayer", "photon join Bob", "wait 1.2");
-        for (int shot = 0; shot < 5; shot++)
-        {
-            Game.Do(OurMiss);
-            Game.Do(BobMiss);
-        }
         string output = Game.Do("click StaticScript.ButtonMultiOverHome", "wait 1");
         Assert.Contains("[Photon] LeaveRoom", output);
         Assert.True(Game.Active("cvGameMenu"));

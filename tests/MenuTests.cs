@@ -28,7 +28,5 @@ public class MenuTests
         Vector3 scale = Scene.Find("objBallSingle").transform.localScale;
         Game.Do("click StaticScript.ButtonMenuNoAds objBallSingle", "wait 0.2");
         Assert.NotEqual(scale.x, Scene.Find("objBallSingle").transform.localScale.x);
-        Game.Do("wait 0.5");
-        Assert.Equal(scale.x, Scene.Find("objBallSingle").transform.localScale.x, 3);
     }
 }

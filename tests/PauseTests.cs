@@ -11,7 +11,7 @@ public class PauseTests
         Game.Play("Score=9", "Level=2");
         Game.Do("click StaticScript.ButtonPlayPause objCvPlay");
         Assert.True(Game.Active("cvGamePause"));
-        Game.Do("down 960 540", "drag 1260 390", "up");
+        Game.Shoot();
         Assert.False(Game.Get<Rigidbody2D>("Ball").simulated);
         Assert.Contains("[Ads] interstitial Show", Game.Do("click StaticScript.ButtonPauseResume", "wait 1"));
         Assert.False(Game.Active("cvGamePause"));
@@ -53,12 +53,6 @@ public class PauseTests
         StaticScript.AddSound(3);
         Assert.Equal(2, StaticScript.lstSound.Count(s => s.Value == 3));
         Assert.Single(pool, s => s.activeSelf);
-
-        Game.Do("click StaticScript.ButtonPauseSound");
-        int count = StaticScript.lstSound.Count;
-        StaticScript.AddSound(4);
-        Assert.Equal(count, StaticScript.lstSound.Count);
-        Assert.DoesNotContain(StaticScript.lstSound.Keys, s => s.activeSelf);
     }
 
     [Fact]

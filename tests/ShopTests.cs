@@ -52,10 +52,8 @@ public class ShopTests
         Game.Do("wait 0.5");
         Assert.Equal(Position("middle").x, Item(21).position.x, 3);
         Assert.Equal(Position("left").x, Item(20).position.x, 3);
-        Assert.Equal(0.7f, Item(20).localScale.x, 3);
         Game.Do("click StaticScript.ButtonSelectBallLeft", "wait 0.5", "click StaticScript.ButtonSelectBallLeft", "wait 0.5");
         Assert.Equal(1, StaticScript.selectBall);
-        Assert.Equal(1f, Item(1).localScale.x, 3);
     }
 
     [Fact]

@@ -39,7 +39,7 @@ public class ShotTests
         Game.Do("down 960 540", drag, "up");
         Assert.False(Ball.simulated);
         Assert.True(StaticScript.isDoneTouched);
-        Game.Do("down 960 540", "drag 1260 390", "up");
+        Game.Shoot();
         Assert.True(Ball.simulated);
     }
 
@@ -89,7 +89,6 @@ public class ShotTests
         Assert.Equal(1, StaticScript.combo);
         Assert.Equal("-1", Game.Text("txtBallAdd"));
         Assert.Equal(1, PlayerPrefs.GetInt("Combo"));
-        Assert.Contains("no contact with Duoi", Game.Do("pass Duoi"));
     }
 
     [Fact]

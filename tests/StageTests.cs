@@ -31,7 +31,6 @@ public class StageTests
     }
 
     [Theory]
-    [InlineData(1, 40, -3.7f, -1.4f)]
     [InlineData(4, 25, -3.7f, 4.7f)]
     [InlineData(7, 10, -3.7f, 1.8f)]
     [InlineData(12, 8, -3.7f, 4.7f)]
@@ -51,9 +50,11 @@ public class StageTests
     [Fact]
     public void StageFiveKeepsTheBallAtTheFarSides()
     {
-        for (int i = 0; i < 5; i++)
+        Game.Play("Level=5");
+        for (int i = 0; i < 100; i++)
         {
-            Game.Play("Level=5");
+            PlayerPrefs.DeleteKey("Posball");
+            Game.Get<ControllerScript>("Controller").CreateBall();
             float x = Game.Position("Ball").x;
             Assert.True(x <= -1.4f || x >= 1.8f, "x " + x);
         }

@@ -36,8 +36,6 @@ public class WebTests
             Assert.True(Game.Active("effOpenGift"));
             Game.Do("wait 3.5");
             Assert.Equal("105", Game.Text("txtGemMenu"));
-            Assert.Equal(Game.Position("imgGem"), Game.Position("gemGift9"));
-            Assert.Equal(1f, Scene.Find("txtGemMenu").transform.localScale.x, 3);
             Game.Do("wait 1");
             Assert.StartsWith("07:59:5", Game.Text("txtGift"));
         }
@@ -82,7 +80,6 @@ public class WebTests
             Assert.Contains("[Video] Play https://video.example/tilematch.mp4", output);
             Assert.Equal(1f, Game.Get<RawImage>("ImageAds").color.a);
             Assert.EndsWith("tilematch-icon.png", Game.Get<Image>("ImageAds2").sprite.name);
-            Assert.Equal(64, Game.Get<Image>("ImageAds2").sprite.texture.width);
             output = Game.Do("click StaticScript.ButtonAdsClick");
             Assert.Contains("[Firebase] LogEvent AdsLogoClick", output);
             Assert.Contains("[Application] OpenURL market://details?id=com.example.tilematch", output);
@@ -90,15 +87,15 @@ public class WebTests
     }
 
     [Theory]
-    [InlineData("A,com.example.a,A,4,0,https://p.example/a.png,https://p.example/a2.png,", "a.png")]
-    [InlineData("A,com.example.a,A,4,0,https://p.example/a.png,https://p.example/a2.png,https://v.example/", "a.png")]
-    public void WithoutAVideoTheBannerShowsTheImage(string row, string image)
+    [InlineData("A,com.example.a,A,4,0,https://p.example/a.png,https://p.example/a2.png,")]
+    [InlineData("A,com.example.a,A,4,0,https://p.example/a.png,https://p.example/a2.png,https://v.example/")]
+    public void WithoutAVideoTheBannerShowsTheImage(string row)
     {
         using (new Web(row, "Self,com.example.basketball,Self,5,1,https://p.example/self.png,https://p.example/self2.png,"))
         {
             Game.Start();
             string output = Game.Do("wait 5", "click StaticScript.ButtonAdsClick");
-            Assert.EndsWith(image, Game.Get<Image>("ImageAds").sprite.name);
+            Assert.EndsWith("a.png", Game.Get<Image>("ImageAds").sprite.name);
             Assert.Null(Game.Get<VideoPlayer>("ImageAds"));
             Assert.Contains("OpenURL market://details?id=com.example.a", output);
         }

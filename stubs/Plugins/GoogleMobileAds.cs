@@ -28,13 +28,10 @@ namespace GoogleMobileAds.Api
 
     public class Reward : EventArgs
     {
-        public string Type { get; set; }
-        public double Amount { get; set; }
     }
 
     public class AdFailedToLoadEventArgs : EventArgs
     {
-        public string Message { get; set; }
     }
 
     /// <summary>For the host: how the ad service answers.</summary>
@@ -89,7 +86,7 @@ namespace GoogleMobileAds.Api
             loaded = !AdService.FailLoading;
             if (!loaded)
             {
-                OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = "No fill" });
+                OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs());
             }
         }
 
@@ -157,7 +154,7 @@ namespace GoogleMobileAds.Api
                 Shown("video Show" + (early ? ", closed before its end" : ""));
                 if (!early)
                 {
-                    OnAdRewarded?.Invoke(this, new Reward { Type = "reward", Amount = 1 });
+                    OnAdRewarded?.Invoke(this, new Reward());
                 }
                 Closed();
             }

@@ -7,16 +7,14 @@ namespace Assets.SimpleAndroidNotifications
 {
     public enum NotificationIcon
     {
-        Bell,
         Star
     }
 
     public static class NotificationManager
     {
-        public static int SendWithAppIcon(TimeSpan delay, string title, string message, Color smallIconColor, NotificationIcon smallIcon = NotificationIcon.Bell)
+        public static void SendWithAppIcon(TimeSpan delay, string title, string message, Color smallIconColor, NotificationIcon smallIcon)
         {
             Console.WriteLine("[Notification] in " + delay + ": " + title + " - " + message);
-            return 0;
         }
 
         public static void CancelAll()

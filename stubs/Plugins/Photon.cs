@@ -26,7 +26,6 @@ public enum ClientState
 
 public enum DisconnectCause
 {
-    ExceptionOnConnect
 }
 
 public class RoomOptions
@@ -70,23 +69,21 @@ public class PhotonView : MonoBehaviour
 public static class PhotonNetwork
 {
     static readonly Dictionary<string, Room> rooms = new Dictionary<string, Room>();
-    static readonly object[] gameFull = { (short)32765, "Game full" };
 
     public static ClientState connectionStateDetailed { get; private set; } = ClientState.Disconnected;
     public static PhotonPlayer player { get; private set; } = new PhotonPlayer();
     public static Room room { get; private set; }
     public static string playerName { get { return player.NickName; } set { player.NickName = value; } }
 
-    public static bool ConnectUsingSettings(string gameVersion)
+    public static void ConnectUsingSettings(string gameVersion)
     {
         Console.WriteLine("[Photon] ConnectUsingSettings " + gameVersion);
         connectionStateDetailed = ClientState.ConnectedToMaster;
         Callback("OnConnectedToMaster");
-        return true;
     }
 
     /// <summary>Joins the named room when it has space, else creates it; a full room fails.</summary>
-    public static bool JoinOrCreateRoom(string roomName, RoomOptions roomOptions, TypedLobby typedLobby)
+    public static void JoinOrCreateRoom(string roomName, RoomOptions roomOptions, TypedLobby typedLobby)
     {
         Console.WriteLine("[Photon] JoinOrCreateRoom " + roomName);
         if (!rooms.TryGetValue(roomName, out Room target))
@@ -95,18 +92,17 @@ public static class PhotonNetwork
         }
         if (target.PlayerCount >= target.maxPlayers)
         {
-            Callback("OnPhotonJoinRoomFailed", gameFull);
-            return true;
+            Callback("OnPhotonJoinRoomFailed");
+            return;
         }
         target.players.Add(player);
         room = target;
         connectionStateDetailed = ClientState.Joined;
         Callback("OnJoinedRoom");
-        return true;
     }
 
     /// <summary>Back to the master server; the opponents of that room are gone with it.</summary>
-    public static bool LeaveRoom(bool becomeInactive = true)
+    public static void LeaveRoom(bool becomeInactive = true)
     {
         Console.WriteLine("[Photon] LeaveRoom");
         if (room != null)
@@ -115,7 +111,6 @@ public static class PhotonNetwork
             room = null;
             connectionStateDetailed = ClientState.ConnectedToMaster;
         }
-        return true;
     }
 
     /// <summary>For the host: an opponent waits in that room before we join it.</summary>
@@ -152,12 +147,8 @@ public static class PhotonNetwork
             connectionStateDetailed = ClientState.Disconnected;
             room?.players.Remove(player);
             room = null;
-            Callback(name, DisconnectCause.ExceptionOnConnect);
         }
-        else
-        {
-            Callback(name, name == "OnPhotonJoinRoomFailed" ? gameFull : null);
-        }
+        Callback(name);
     }
 
     /// <summary>For the host: an opponent's RPC, delivered to the [PunRPC] method of that name on

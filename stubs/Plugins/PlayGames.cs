@@ -2,7 +2,6 @@
 // an empty user name and prints each call with "[PlayGames]".
 using System;
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 
 namespace GooglePlayGames.BasicApi
 {

@@ -43,11 +43,6 @@ namespace UnityEngine
         {
             return (Object)MemberwiseClone();
         }
-
-        public override string ToString()
-        {
-            return name;
-        }
     }
 
     public sealed class GameObject : Object
@@ -55,7 +50,7 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         string objectName;
 
-        public GameObject(string name = "New Game Object")
+        public GameObject(string name)
         {
             objectName = name;
             transform = new Transform();

@@ -1,9 +1,8 @@
 // Stand-in for Unity's Social API: the active platform (set by Play Games' Activate), the local
 // user and score reports, all handed on to that platform.
 using System;
-using UnityEngine.SocialPlatforms;
 
-namespace UnityEngine.SocialPlatforms
+namespace UnityEngine
 {
     public interface ILocalUser
     {
@@ -16,10 +15,7 @@ namespace UnityEngine.SocialPlatforms
         ILocalUser localUser { get; }
         void ReportScore(long score, string board, Action<bool> callback);
     }
-}
 
-namespace UnityEngine
-{
     public static class Social
     {
         public static ISocialPlatform Active { get; set; }

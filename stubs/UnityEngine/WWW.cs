@@ -20,9 +20,9 @@ namespace UnityEngine
             task = Fetch(Redirect(url));
         }
 
-        public string url { get; }
+        readonly string url;
         public string error { get { Wait(); return failure; } }
-        public byte[] bytes { get { Wait(); return data ?? new byte[0]; } }
+        byte[] bytes { get { Wait(); return data ?? new byte[0]; } }
         public string text => System.Text.Encoding.UTF8.GetString(bytes);
 
         /// <summary>A texture of the size written in the PNG header of the answer.</summary>
