@@ -48,18 +48,16 @@ namespace UnityEngine
     public sealed class GameObject : Object
     {
         internal readonly List<Component> components = new List<Component>();
-        string objectName;
 
         public GameObject(string name)
         {
-            objectName = name;
+            this.name = name;
             transform = new Transform();
             transform.gameObject = this;
             components.Add(transform);
             Engine.objects.Add(this);
         }
 
-        public override string name { get { return objectName; } set { objectName = value; } }
         public Transform transform { get; }
         public GameObject gameObject => this;
         public bool activeSelf { get; internal set; } = true;
@@ -177,7 +175,7 @@ namespace UnityEngine
 
         public void Rotate(Vector3 eulers, Space relativeTo)
         {
-            eulerAngles += eulers;
+            Rotate(eulers);
         }
     }
 
