@@ -98,7 +98,7 @@ public class MultiScript : Photon.PunBehaviour {
         }
         // The order is name, x, y, ball. OnOnStartClient reads indexes 0 to 2.
         string[] _strList = {staticScript.name, posX.ToString(CultureInfo.InvariantCulture), posY.ToString(CultureInfo.InvariantCulture), StaticScript.selectedBall.ToString()};
-        photonView.RPC ("OnOnStartClient", PhotonTargets.Others, _strList);
+        photonView.RPC ("OnOnStartClient", PhotonTargets.Others, (object)_strList);
     }
 
     public override void OnPhotonPlayerDisconnected (PhotonPlayer otherPlayer) {

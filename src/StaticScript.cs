@@ -434,6 +434,7 @@ public class StaticScript : MonoBehaviour
     }
     void ReloadFull()
     {
+        fullAds.Destroy();
         fullAds = new InterstitialAd(idFull);
 
         fullAds.OnAdClosed += Full_OnAdClosed;
@@ -1400,7 +1401,8 @@ public class StaticScript : MonoBehaviour
     }
 
     /// <summary>
-    /// Loads a CSV of cross-promoted apps and drops rows mentioning this app. A row containing
+    /// Loads a CSV of cross-promoted apps and drops rows mentioning this app or with fewer than
+    /// eight columns. When no row is left after the header, no promotion shows. A row containing
     /// ",1," is preferred. Otherwise a random row is picked from index 1 up, which skips row 0.
     /// Column 1 is the store id, 5 is a banner image, 6 is a second image, and 7 is a video page
     /// used when longer than 10 characters. CheckGift always starts afterwards, even when the
@@ -1413,7 +1415,13 @@ public class StaticScript : MonoBehaviour
         if (www1.error == null)
         {
             var str1 = www1.text.Split('\n');
-            str1= str1.Where(val => !val.Contains(Application.identifier)).ToArray();
+            str1= str1.Where(val => !val.Contains(Application.identifier) && val.Split(',').Length >= 8).ToArray();
+            if (str1.Length < 2)
+            {
+                yield return new WaitForSeconds(0.5f);
+                StartCoroutine(CheckGift());
+                yield break;
+            }
             int rd = UnityEngine.Random.Range(1, str1.Length);
             string[] str2 = new string[0];
             if (str1.Where(val => val.Contains(",1,")).ToArray().Length != 0)

@@ -94,7 +94,7 @@ public class MatchTests
         Game.Start();
         string output = Game.Do("wait 3", "click MultiScript.ButtonMultiPlayer", "photon join Bob");
         Assert.Contains("[Photon] RPC SetBallType(0) to Others", output);
-        Assert.Contains("[Photon] RPC OnOnStartClient(" + Environment.MachineName + ", ", output);
+        Assert.Contains("[Photon] RPC OnOnStartClient([" + Environment.MachineName + ", ", output);
         Assert.False(Game.Active("cvMultiWait"));
         Assert.True(Game.Active("objGameMulti"));
         Assert.Equal("Bob", Game.Text("txtOurName"));

@@ -84,6 +84,13 @@ public class WebTests
             Assert.Contains("[Firebase] LogEvent AdsLogoClick", output);
             Assert.Contains("[Application] OpenURL market://details?id=com.example.tilematch", output);
         }
+        using (new Web("Short,com.example.short"))
+        {
+            Game.Start();
+            Game.Do("wait 5");
+            Assert.False(Game.Active("ImageAds"));
+            Assert.True(Game.Active("objGift"));
+        }
     }
 
     [Theory]

@@ -125,6 +125,11 @@ namespace GoogleMobileAds.Api
                 Closed();
             }
         }
+
+        public void Destroy()
+        {
+            Console.WriteLine("[Ads] interstitial Destroy");
+        }
     }
 
     public class RewardBasedVideoAd : FullScreenAd
