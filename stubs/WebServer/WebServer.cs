@@ -26,7 +26,7 @@ public static class WebServer
         WebApplication app = builder.Build();
         // The real current Unix time in microseconds.
         app.MapGet("/actualtime.cgi", () => Results.Text("<timestamp time=\"" + DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() * 1000 + "\" delay=\"0\"/>", "text/xml"));
-        // The list without its trailing line breaks, as the game splits it on every one.
+        // The list without its trailing line breaks.
         app.MapGet("/apps/pub", () => Results.Text(File.ReadAllText(apps).TrimEnd('\r', '\n'), "text/csv"));
         // A page URL with a video id after its host gives that video's file; any other is not found.
         app.MapGet("/extract", (string url) => url != null && Regex.IsMatch(url, "^https?://[^/]+/.+")
