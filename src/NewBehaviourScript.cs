@@ -6,10 +6,10 @@ public class NewBehaviourScript : MonoBehaviour {
 
     private void OnEnable () {
         // Each enable hides the object again 2 seconds later.
-        Invoke ("abc", 2f);
+        Invoke ("Hide", 2f);
     }
 
-    void abc () {
+    void Hide () {
         gameObject.SetActive (false);
     }
 }
