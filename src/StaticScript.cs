@@ -151,22 +151,21 @@ public class StaticScript : MonoBehaviour
 
     private void OnEnable()
     {
-        float a = 720, b = 1280;
+        float shortSide, longSide;
         if (Screen.currentResolution.width > Screen.currentResolution.height)
         {
-            a = Screen.currentResolution.height;
-            b = Screen.currentResolution.width;
+            shortSide = Screen.currentResolution.height;
+            longSide = Screen.currentResolution.width;
 
         }
         else
         {
-            a = Screen.currentResolution.width;
-            b = Screen.currentResolution.height;
+            shortSide = Screen.currentResolution.width;
+            longSide = Screen.currentResolution.height;
         }
-        // a is always the short side and b the long side. Tall screens (37:18, 812:375, 21:9, 2:1)
-        // scale the canvases by height and all others by width. For example, 1080x2160 gives
-        // 2160/2 == 1080, so the match value is 1.
-        if ((b / 37f == a / 18f) || (b / 812f == a / 375f) || (b / 21 == a / 9) || (b / 2 == a))
+        // Tall screens (37:18, 812:375, 21:9, 2:1) scale the canvases by height and all others by
+        // width. For example, 1080x2160 gives 2160/2 == 1080, so the match value is 1.
+        if ((longSide / 37f == shortSide / 18f) || (longSide / 812f == shortSide / 375f) || (longSide / 21 == shortSide / 9) || (longSide / 2 == shortSide))
         {
             cvPlay.GetComponent< CanvasScaler>().matchWidthOrHeight = 1;
             cvPopup.GetComponent<CanvasScaler>().matchWidthOrHeight = 1;
@@ -182,15 +181,15 @@ public class StaticScript : MonoBehaviour
         }
         // Orthographic size is picked by aspect: 4:3 gets 4.9, 15:9 gets 3.9, 3:2 gets 4.5, and
         // anything else gets 3.6.
-        if (b / 4f == a / 3f)
+        if (longSide / 4f == shortSide / 3f)
         {
             GetComponent<Camera>().orthographicSize = 4.9f;
         }
-        else if (b / 15f == a / 9f)
+        else if (longSide / 15f == shortSide / 9f)
         {
             GetComponent<Camera>().orthographicSize = 3.9f;
         }
-        else if (b / 3f == a / 2f)
+        else if (longSide / 3f == shortSide / 2f)
         {
             GetComponent<Camera>().orthographicSize = 4.5f;
         }
@@ -200,10 +199,10 @@ public class StaticScript : MonoBehaviour
         }
 
         // distanceMax is 5 on a 9:16 screen and grows with screen height. For 1080x1920, x = 120
-        // and b/16 = 120, so the result is 5. For 1080x2160, b/16 = 135, so the result is 5 *
-        // 1.125 = 5.625.
-        float x = a / 9;
-        distanceMax = 5 * ((b / 16) / x);
+        // and longSide/16 = 120, so the result is 5. For 1080x2160, longSide/16 = 135, so the
+        // result is 5 * 1.125 = 5.625.
+        float x = shortSide / 9;
+        distanceMax = 5 * ((longSide / 16) / x);
         controller = Controller.GetComponent<ControllerScript>();
         multi = Multi.GetComponent<ControllerMultiScript>();
 
@@ -744,21 +743,21 @@ public class StaticScript : MonoBehaviour
             lstBall.GetChild(selectedBall).GetChild(1).gameObject.SetActive(false);
             lstBall.GetChild(selectedBall).GetChild(3).gameObject.SetActive(true);
             string saveStr = string.Empty;
-            int cout = 0;
+            int countOwned = 0;
             for (int i = 0; i < lstStrBall.Length; i++)
             {
                 // The list is joined with '-' and the trailing dash is removed, so it splits back
                 // into the same entries on the next load.
                 saveStr += lstStrBall[i] + "-";
-                if (lstStrBall[i] == "0") cout++;
+                if (lstStrBall[i] == "0") countOwned++;
             }
             PlayerPrefs.SetString("ListBall", saveStr.Remove(saveStr.Length - 1));
             PlayerPrefs.SetInt("Gem", gem);
             PlayerPrefs.SetInt("SelectedBall", selectedBall);
 
-            // cout counts owned balls including the free ball 0, so cout-1 is the number bought.
-            // For example, owning three balls logs "Buy2Ball".
-            FirebaseAnalytics.LogEvent("Buy"+(cout-1) + "Ball");
+            // countOwned counts owned balls including the free ball 0, so countOwned-1 is the
+            // number bought. For example, owning three balls logs "Buy2Ball".
+            FirebaseAnalytics.LogEvent("Buy"+(countOwned-1) + "Ball");
 
         }
         CheckBallBuy();
@@ -1217,14 +1216,14 @@ public class StaticScript : MonoBehaviour
             }
             else
             {
-                var slezeds = lstSound.Where(x => x.Value == typeSound).Select(x => x.Key).ToList();
+                var sameSounds = lstSound.Where(x => x.Value == typeSound).Select(x => x.Key).ToList();
                 bool checkEnable = false;
-                for (int i = 0; i < slezeds.Count; i++)
+                for (int i = 0; i < sameSounds.Count; i++)
                 {
-                    if (!slezeds[i].gameObject.activeInHierarchy)
+                    if (!sameSounds[i].gameObject.activeInHierarchy)
                     {
                         checkEnable = true;
-                        slezeds[i].SetActive(true);
+                        sameSounds[i].SetActive(true);
                         break;
                     }
                 }
@@ -1362,11 +1361,11 @@ public class StaticScript : MonoBehaviour
         for (int i = 0; i < 10; i++)
         {
             Vector3 pos = new Vector3(UnityEngine.Random.Range(-1.5f, 1.5f), UnityEngine.Random.Range(-1.5f, 1.5f));
-            var tfImgei = tfImgGemGift.GetChild(i);
-            tfImgei.transform.localPosition = Vector3.zero;
-            tfImgei.transform.localScale = Vector3.zero;
-            iTween.ScaleTo(tfImgei.gameObject, Vector3.one, 1f);
-            iTween.MoveTo(tfImgei.gameObject, pos, 1f);
+            var tfGem = tfImgGemGift.GetChild(i);
+            tfGem.transform.localPosition = Vector3.zero;
+            tfGem.transform.localScale = Vector3.zero;
+            iTween.ScaleTo(tfGem.gameObject, Vector3.one, 1f);
+            iTween.MoveTo(tfGem.gameObject, pos, 1f);
 
 
         }
@@ -1414,40 +1413,40 @@ public class StaticScript : MonoBehaviour
         yield return www1;
         if (www1.error == null)
         {
-            var str1 = www1.text.Split('\n');
-            str1= str1.Where(val => !val.Contains(Application.identifier) && val.Split(',').Length >= 8).ToArray();
-            if (str1.Length < 2)
+            var rows = www1.text.Split('\n');
+            rows = rows.Where(val => !val.Contains(Application.identifier) && val.Split(',').Length >= 8).ToArray();
+            if (rows.Length < 2)
             {
                 yield return new WaitForSeconds(0.5f);
                 StartCoroutine(CheckGift());
                 yield break;
             }
-            int rd = UnityEngine.Random.Range(1, str1.Length);
-            string[] str2 = new string[0];
-            if (str1.Where(val => val.Contains(",1,")).ToArray().Length != 0)
+            int rd = UnityEngine.Random.Range(1, rows.Length);
+            string[] columns;
+            if (rows.Where(val => val.Contains(",1,")).ToArray().Length != 0)
             {
-                str1 = str1.Where(val => val.Contains(",1,")).ToArray();
-                str2 = str1[0].Split(',');
+                rows = rows.Where(val => val.Contains(",1,")).ToArray();
+                columns = rows[0].Split(',');
             }
             else
             {
-                str2 = str1[rd].Split(',');
+                columns = rows[rd].Split(',');
             }
 
 
-            linkApp = "market://details?id=" + str2[1];
+            linkApp = "market://details?id=" + columns[1];
 
-            if (str2[7].Length > 10)
+            if (columns[7].Length > 10)
             {
-                var www3 = new WWW("https://ajax.streamable.com/extract?url=" + str2[7]);
+                var www3 = new WWW("https://ajax.streamable.com/extract?url=" + columns[7]);
                 yield return www3;
                 if (www3.error == null)
                 {
                     // +14 skips `playback_url":` (the key, its closing quote and the colon). The
                     // next two removals keep only the quoted URL.
-                    string _str = www3.text.Remove(0, www3.text.IndexOf("playback_url") + 14);
-                    _str = _str.Remove(0, _str.IndexOf("\"") + 1);
-                    _str = _str.Remove(_str.IndexOf("\""));
+                    string urlVideo = www3.text.Remove(0, www3.text.IndexOf("playback_url") + 14);
+                    urlVideo = urlVideo.Remove(0, urlVideo.IndexOf("\"") + 1);
+                    urlVideo = urlVideo.Remove(urlVideo.IndexOf("\""));
                     ImageAds.SetActive(true);
                     RawImage rawImage = ImageAds.AddComponent<RawImage>();
                     VideoPlayer videoPlayer = ImageAds.AddComponent<VideoPlayer>();
@@ -1461,7 +1460,7 @@ public class StaticScript : MonoBehaviour
                     //We want to play from URL, so set VideoPlayer to ue the URL
                     videoPlayer.source = VideoSource.Url;
 
-                    videoPlayer.url = _str;
+                    videoPlayer.url = urlVideo;
                     videoPlayer.audioOutputMode = VideoAudioOutputMode.None;
                     videoPlayer.Prepare();
                     while (!videoPlayer.isPrepared)
@@ -1478,7 +1477,7 @@ public class StaticScript : MonoBehaviour
                 else
                 {
                     // If the video lookup fails, the static image from column 5 is used instead.
-                    var www2 = new WWW(str2[5]);
+                    var www2 = new WWW(columns[5]);
                     yield return www2;
                     if (www2.error == null)
                     {
@@ -1492,7 +1491,7 @@ public class StaticScript : MonoBehaviour
             }
             else
             {
-                var www2 = new WWW(str2[5]);
+                var www2 = new WWW(columns[5]);
                 yield return www2;
                 if (www2.error == null)
                 {
@@ -1504,7 +1503,7 @@ public class StaticScript : MonoBehaviour
                 }
             }
 
-            var www4 = new WWW(str2[6]);
+            var www4 = new WWW(columns[6]);
             yield return www4;
             if (www4.error == null)
             {
