@@ -125,17 +125,14 @@ public class ControllerScript : MonoBehaviour {
             posBall = GetPosBall();
             // Stored as "x" between two 2-decimal numbers, e.g. (-2.35, 0.8) becomes "-2.35x0.80";
             // the branch below splits on 'x' to read it back.
-            string key = string.Format("{0:0.00}", posBall.x) + string.Format("x") + string.Format("{0:0.00}", posBall.y);
+            string key = string.Format("{0:0.00}", posBall.x) + "x" + string.Format("{0:0.00}", posBall.y);
             PlayerPrefs.SetString("Posball", key);
         }
         else
         {
-            string posBall = PlayerPrefs.GetString("Posball");
-            string[] valueposBall = posBall.Split('x');
-            float[] valueStack = new float[2];
-            valueStack[0] = float.Parse(valueposBall[0]);
-            valueStack[1] = float.Parse(valueposBall[1]);
-            this.posBall = new Vector2(valueStack[0], valueStack[1]);
+            string key = PlayerPrefs.GetString("Posball");
+            string[] valueposBall = key.Split('x');
+            posBall = new Vector2(float.Parse(valueposBall[0]), float.Parse(valueposBall[1]));
         }
         txtBall.text = StaticScript.ballLeft + "/10";
         // Assumes line has at least 40 children; GetChild throws otherwise.
@@ -460,7 +457,7 @@ public class ControllerScript : MonoBehaviour {
                     for (int i = 0; i < countLine; i++)
                     {
                         // Dots are 1/30 s apart, so 40 dots cover about 1.3 s of flight.
-                        line.GetChild(i).position = (Vector3)PlotTrajectoryAtTime(i / 30.0f);
+                        line.GetChild(i).position = PlotTrajectoryAtTime(i / 30.0f);
                     }
                     line.gameObject.SetActive(true);
                 }
