@@ -171,25 +171,25 @@ public class ControllerMultiScript : MonoBehaviour
     {
         if (isTouched == true)
         {
-            Vector2 mouseDelta = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+            Vector2 tempMouseMove = Camera.main.ScreenToWorldPoint(Input.mousePosition);
             // Positions are compared to two decimals, so tiny pointer jitter neither redraws the
             // aim nor floods the network with drag messages.
-            if (mouseDelta.x.ToString("0.00") != posMouseMove.x.ToString("0.00") || mouseDelta.y.ToString("0.00") != posMouseMove.y.ToString("0.00"))
+            if (tempMouseMove.x.ToString("0.00") != posMouseMove.x.ToString("0.00") || tempMouseMove.y.ToString("0.00") != posMouseMove.y.ToString("0.00"))
             {
-                distance = Vector2.Distance(posMouseDown, mouseDelta);
+                distance = Vector2.Distance(posMouseDown, tempMouseMove);
 
                 // A drag of 1 world unit or less counts as no shot. The same threshold is checked
                 // again on release and on the relayed release.
                 if (distance > 1)
                 {
-                    dir.x = posMouseDown.x - mouseDelta.x;
-                    dir.y = posMouseDown.y - mouseDelta.y;
+                    dir.x = posMouseDown.x - tempMouseMove.x;
+                    dir.y = posMouseDown.y - tempMouseMove.y;
                     // Only a negative dir.x is treated as a shot. That means the finger is
                     // released to the right of where it was pressed. A drag the other way hides
                     // the aim dots and does not launch.
                     if (dir.x < 0)
                     {
-                        posMouseMove = mouseDelta;
+                        posMouseMove = tempMouseMove;
                         for (int a = 0; a < countLine; a++)
                         {
                             line.GetChild(a).position = PlotTrajectoryAtTime(a / 30f);
@@ -206,19 +206,19 @@ public class ControllerMultiScript : MonoBehaviour
                     line.gameObject.SetActive(false);
                 }
 
-                lr.SetPosition(1, mouseDelta);
-                multiScript.MouseDragSend(mouseDelta.x, mouseDelta.y, distance);
+                lr.SetPosition(1, tempMouseMove);
+                multiScript.MouseDragSend(tempMouseMove.x, tempMouseMove.y, distance);
 
             }
         }
     }
-    public void MouseDrag(Vector2 _mouseDelta, float _distance)
+    public void MouseDrag(Vector2 _posMouseMove, float _distance)
     {
         distance = _distance;
         if (_distance > 1)
         {
-            dir.x = posMouseDown.x - _mouseDelta.x;
-            dir.y = posMouseDown.y - _mouseDelta.y;
+            dir.x = posMouseDown.x - _posMouseMove.x;
+            dir.y = posMouseDown.y - _posMouseMove.y;
             if (dir.x < 0)
             {
                 for (int a = 0; a < countLine; a++)
@@ -237,7 +237,7 @@ public class ControllerMultiScript : MonoBehaviour
             line.gameObject.SetActive(false);
         }
 
-        lr.SetPosition(1, _mouseDelta);
+        lr.SetPosition(1, _posMouseMove);
     }
 
     private void OnMouseUp()
