@@ -256,9 +256,8 @@ public class BallScript : MonoBehaviour
         {
             StaticScript.AddSound(0);
 
-            float dem = rigid.velocity.x;
             // Spins the ball against its horizontal speed: velocity.x 3 gives torque -6.
-            rigid.AddTorque(-dem * 2);
+            rigid.AddTorque(-rigid.velocity.x * 2);
             if (StaticScript.isMulti == false && isCheck == false)
             {
                 StaticScript.objEffectball.GetComponent<ParticleSystem>().Stop();
@@ -268,8 +267,7 @@ public class BallScript : MonoBehaviour
         else if (collision.gameObject.name == "Tren" && isCheck == false)
         {
             StaticScript.AddSound(0);
-            float dem = rigid.velocity.x;
-            rigid.AddTorque(-dem * 2);
+            rigid.AddTorque(-rigid.velocity.x * 2);
             // Touching the rim loses the clean-shot bonus.
             is2Score = false;
 
@@ -309,8 +307,7 @@ public class BallScript : MonoBehaviour
                 isFirstGround = true;
                 GetComponent<Animator>().SetTrigger("isHide");
             }
-            float dem = rigid.velocity.x;
-            rigid.AddTorque(-dem * 2);
+            rigid.AddTorque(-rigid.velocity.x * 2);
         }
     }
 }
