@@ -7,7 +7,7 @@ using Firebase.Analytics;
 
 public class MultiScript : Photon.PunBehaviour {
 
-    int x; //if create room fail create another room.
+    int roomNumber; //if create room fail create another room.
     public Text txt; //debug
     public Text txt2; //debug
     StaticScript staticScript;
@@ -24,7 +24,7 @@ public class MultiScript : Photon.PunBehaviour {
     // Use this for initialization
     void Start () {
         // Only clients that connect with this same version string are matched together, so change
-        // it here and at 114 together.
+        // it here and in ButtonMultiPlayer together.
         PhotonNetwork.ConnectUsingSettings ("basketball1.0"); //Connect to server
 	}
 
@@ -43,12 +43,12 @@ public class MultiScript : Photon.PunBehaviour {
     }
 
     /// <summary>
-    /// Joining fails when the room is full, for example. Move on to the next room name. x is never
-    /// reset, so later joins begin at the last room number tried.
+    /// Joining fails when the room is full, for example. Move on to the next room name. roomNumber
+    /// is never reset, so later joins begin at the last room number tried.
     /// </summary>
     public override void OnPhotonJoinRoomFailed (object[] codeAndMsg) {
-        x++;
-        PhotonNetwork.JoinOrCreateRoom ("room" + x, new RoomOptions () { maxPlayers = 2 }, null);
+        roomNumber++;
+        PhotonNetwork.JoinOrCreateRoom ("room" + roomNumber, new RoomOptions () { maxPlayers = 2 }, null);
     }
 
     public override void OnJoinedRoom()
@@ -117,7 +117,7 @@ public class MultiScript : Photon.PunBehaviour {
         // reconnect.
         if (PhotonNetwork.connectionStateDetailed == ClientState.ConnectedToMaster) {
             staticScript.cvGameLoading.SetActive (true);
-            PhotonNetwork.JoinOrCreateRoom ("room" + x, new RoomOptions () { maxPlayers = 2 }, null);
+            PhotonNetwork.JoinOrCreateRoom ("room" + roomNumber, new RoomOptions () { maxPlayers = 2 }, null);
         } else {
             txtNotification.text = "Network error! Please check your network and try again later!";
             txtNotification.gameObject.SetActive (true);
@@ -230,7 +230,7 @@ public class MultiScript : Photon.PunBehaviour {
     //---WhatIDidWhenIwasOldAndDidNotKnowAnything
     public void Button1()
     {
-        PhotonNetwork.JoinOrCreateRoom ("room" + x, new RoomOptions () { maxPlayers = 2 }, null); //If the room is not created create this room
+        PhotonNetwork.JoinOrCreateRoom ("room" + roomNumber, new RoomOptions () { maxPlayers = 2 }, null); //If the room is not created create this room
     }
 
     public void Button2()
