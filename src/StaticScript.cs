@@ -1086,24 +1086,20 @@ public class StaticScript : MonoBehaviour
     /// </summary>
     public void MouseDown(float[] _fl)
     {
-        Vector2 newtouch = new Vector2(_fl[0], _fl[1]);
-        multi.MouseDown(newtouch);
+        multi.MouseDown(new Vector2(_fl[0], _fl[1]));
     }
     public void MouseDrag(float[] _fl)
     {
-        Vector2 newtouch = new Vector2(_fl[0], _fl[1]);
-        multi.MouseDrag(newtouch, _fl[2]);
+        multi.MouseDrag(new Vector2(_fl[0], _fl[1]), _fl[2]);
     }
     public void MouseUp(float[] _fl)
     {
 
-        Vector2 newtouch = new Vector2(_fl[0], _fl[1]);
-        multi.MouseUp(newtouch, _fl[2]);
+        multi.MouseUp(new Vector2(_fl[0], _fl[1]), _fl[2]);
     }
     public void Shot(float[] _fl)
     {
-        Vector2 newtouch = new Vector2(_fl[0], _fl[1]);
-        multi.SetPosBall(newtouch);
+        multi.SetPosBall(new Vector2(_fl[0], _fl[1]));
         multi.StartTimeDown();
     }
     public void Replay()
@@ -1118,8 +1114,7 @@ public class StaticScript : MonoBehaviour
 
         cvGameOverMulti.GetComponent<Animator>().SetTrigger("isHide");
         multi.OnStart(false);
-        Vector2 newtouch = new Vector2(_fl[0], _fl[1]);
-        multi.SetPosBall(newtouch);
+        multi.SetPosBall(new Vector2(_fl[0], _fl[1]));
 
     }
 
