@@ -1,5 +1,5 @@
 // The host's commands: what a player, the physics engine and the match server would do, one a
-// line, as shared/DESIGN.md lists them. Output is plain lines on standard output.
+// line, as the README's table lists them. Output is plain lines on standard output.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

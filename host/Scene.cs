@@ -1,6 +1,6 @@
 // The host's scene: what the game's Unity scene would hold, built in code. Every inspector field
-// of the scripts points at an object named after the field (or the name that DESIGN gives two
-// fields that share an object). Objects are built inactive, wired, then activated.
+// of the scripts points at an object named after the field (or one shared name where two
+// fields point at the same object). Objects are built inactive, wired, then activated.
 using System;
 using System.Collections.Generic;
 using System.Linq;
