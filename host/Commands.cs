@@ -84,18 +84,18 @@ public static class Commands
             ?? throw new UnknownException("unknown script: " + parts[0]);
         MethodInfo method = script.GetType().GetMethod(parts.Length > 1 ? parts[1] : "", BindingFlags.Instance | BindingFlags.Public)
             ?? throw new UnknownException("unknown method: " + target);
+        ParameterInfo[] parameters = method.GetParameters();
         GameObject obj = argument == null ? null : Object(argument);
+        if (parameters.Length > 0 && obj == null)
+        {
+            throw new UnknownException(target + " needs an object");
+        }
         if (obj != null && (!obj.activeInHierarchy || obj.GetComponent<Button>()?.interactable == false))
         {
             Console.WriteLine("no click: " + argument + " is inactive or not interactable");
             return;
         }
-        object[] values = method.GetParameters().Select(p => p.ParameterType == typeof(GameObject) ? obj : (object)obj?.GetComponent<Button>()).ToArray();
-        if (values.Length > 0 && obj == null)
-        {
-            throw new UnknownException(target + " needs an object");
-        }
-        Engine.Call(script, method, values);
+        Engine.Call(script, method, parameters.Select(p => p.ParameterType == typeof(GameObject) ? obj : (object)obj.GetComponent<Button>()).ToArray());
     }
 
     static void Touch(string message, string[] args)
